@@ -27,6 +27,8 @@ namespace MelveDex.Plugin.AdyenCom.Cloud
                 , "https://terminal-api-test.adyen.com/sync", DataType.String, SettingsService.ValidatePath));
             settingsService.AddSetting(new Setting(SettingType.ApiKey, "API Key for cloud connection", ""
                 , DataType.String, ValidateAPIKey, isReadyOnly: false, isDevSetting: true));
+            settingsService.AddSetting(new Setting(SettingType.MerchantId, "Merchant ID", "", DataType.String, ValidateMerchant, true));
+            settingsService.AddSetting(new Setting(SettingType.POIID, "Terminal POI ID", "", DataType.String, ValidateMerchant, true));
 
             return settingsService;
         }
