@@ -78,6 +78,12 @@ public class PluginTests
         Assert.Matches(Psp, await eft.CapturePreAuthAsync(reference, 120, "EUR"));
         Assert.Matches(Psp, await eft.CancelPreAuthAsync(await eft.PreAuthAsync(40, "EUR", "tok-2")));
         await Assert.ThrowsAsync<EFTException>(() => eft.PreAuthAsync(40, "EUR", null));
+        var log = new System.IO.StringWriter();
+        System.Console.SetError(log);
+        await eft.PreAuthAsync(1500, "JPY", "tok-3");
+        await eft.CapturePreAuthAsync(reference, 1.0005m, "KWD");
+        Assert.Contains("\"JPY\",\"Value\":1500}", log.ToString());
+        Assert.Contains("\"KWD\",\"Value\":1001}", log.ToString());
     }
 
     [Fact]

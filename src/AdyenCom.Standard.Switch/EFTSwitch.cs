@@ -69,6 +69,7 @@ namespace MelveDex.Plugin.AdyenCom.Switch
             };
         }
 
-        private static Amount ToAmount(decimal amount, string currency) => new Amount { Currency = currency, Value = (long)(amount * 100) };
+        private static Amount ToAmount(decimal amount, string currency) => new Amount { Currency = currency, Value = (long)Math.Round(amount
+            * (" BHD IQD JOD KWD LYD OMR TND ".Contains(" " + currency + " ") ? 1000 : " CVE DJF GNF IDR JPY KMF KRW PYG RWF UGX VND VUV XAF XOF XPF ".Contains(" " + currency + " ") ? 1 : 100), MidpointRounding.AwayFromZero) };
     }
 }
