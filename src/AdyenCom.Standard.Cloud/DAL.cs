@@ -96,7 +96,7 @@ namespace MelveDex.Plugin.AdyenCom.Cloud
         /// Validates setting. Checks for the API key
         /// </summary>
         /// <returns>Success status</returns>
-        public override bool ValidateSettingsAsync(ISettingsService settingsService)
+        public override bool ValidateSettings(ISettingsService settingsService)
         {
             if (string.IsNullOrEmpty(settingsService.GetValueString(SettingType.ApiKey)))
             {

@@ -21,7 +21,7 @@ namespace MelveDex.Plugin.AdyenCom.Switch
         public ISettingsService GetSettings() => settingsService;
 
         /// <summary>Checks the settings through the DAL</summary>
-        public bool ValidateSettings() => dal.ValidateSettingsAsync(settingsService);
+        public bool ValidateSettings() => dal.ValidateSettings(settingsService);
 
         /// <summary>Connects the DAL with the settings</summary>
         public void Initialize() => dal.InitializeConnection(settingsService);

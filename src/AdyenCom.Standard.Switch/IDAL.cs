@@ -22,7 +22,7 @@ namespace MelveDex.Plugin.AdyenCom.Switch
         Task<PaymentResult> ProcessAuthorisationAsync(PaymentRequest request);
 
         /// <summary>Checks the settings</summary>
-        bool ValidateSettingsAsync(ISettingsService settingsService);
+        bool ValidateSettings(ISettingsService settingsService);
 
         /// <summary>Sends an adjust, capture or cancel request</summary>
         Task<ModificationResult> ProcessModificationRequestAsync(object requestData);

@@ -25,7 +25,7 @@ namespace MelveDex.Plugin.AdyenCom.Switch.COM
 
         public abstract Task<PaymentResult> ProcessAuthorisationAsync(PaymentRequest request);
 
-        public abstract bool ValidateSettingsAsync(ISettingsService settingsService);
+        public abstract bool ValidateSettings(ISettingsService settingsService);
 
         public abstract Task<ModificationResult> ProcessModificationRequestAsync(object requestData);
 
