@@ -120,22 +120,22 @@ namespace MelveDex.Plugin.AdyenCom.Cloud
                 {
                     UpdateClientConfig();
 
-                    ModificationResult modificationResult = new ModificationResult();
+                    ModificationResult modificationResult;
                     Modification modificationService = new Modification(client);
 
                     if (requestData is AdjustAuthorisationRequest)
                     {
-                        Log(LoggingLevel.Verbose, ((AdjustAuthorisationRequest)requestData).ToString());
+                        Log(LoggingLevel.Verbose, requestData.ToString());
                         modificationResult = modificationService.AdjustAuthorisation((AdjustAuthorisationRequest)requestData);
                     }
                     else if (requestData is CaptureRequest)
                     {
-                        Log(LoggingLevel.Verbose, ((CaptureRequest)requestData).ToString());
+                        Log(LoggingLevel.Verbose, requestData.ToString());
                         modificationResult = modificationService.Capture((CaptureRequest)requestData);
                     }
                     else if (requestData is CancelRequest)
                     {
-                        Log(LoggingLevel.Verbose, ((CancelRequest)requestData).ToString());
+                        Log(LoggingLevel.Verbose, requestData.ToString());
                         modificationResult = modificationService.Cancel((CancelRequest)requestData);
                     }
                     else
@@ -144,7 +144,7 @@ namespace MelveDex.Plugin.AdyenCom.Cloud
                         throw new EFTException(EFTException.EFTErrorCode.OperationError, "Could not parse the request");
                     }
 
-                    Log(LoggingLevel.Verbose, (modificationResult).ToString());
+                    Log(LoggingLevel.Verbose, modificationResult.ToString());
 
                     return modificationResult;
 
