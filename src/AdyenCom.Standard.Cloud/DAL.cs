@@ -161,7 +161,7 @@ namespace MelveDex.Plugin.AdyenCom.Cloud
         /// </summary>
         private void UpdateClientConfig()
         {
-            string modificationService = settingsService.GetValueString(SettingType.PluginModificationEndpoint); //Not DLL!
+            string modificationEndpoint = settingsService.GetValueString(SettingType.PluginModificationEndpoint); //Not DLL!
             string terminalAPI = settingsService.GetValueString(SettingType.TerminalAPIEndpoint); //Cloud only!
             string apiKey = settingsService.GetValueString(SettingType.ApiKey);
             string merchantAccount = settingsService.GetValueString(SettingType.MerchantId);
@@ -174,7 +174,7 @@ namespace MelveDex.Plugin.AdyenCom.Cloud
                 throw new EAException(EAException.EAErrorCode.InvalidSettings, "API key is missing, cannot establish connection");
             }
 
-            if (string.IsNullOrEmpty(modificationService))
+            if (string.IsNullOrEmpty(modificationEndpoint))
             {
                 Log(LoggingLevel.Error, "Modification endpoint value is missing, cannot establish connection");
                 throw new EAException(EAException.EAErrorCode.InvalidSettings, "Modification endpoint value is missing, cannot establish connection");
@@ -192,12 +192,12 @@ namespace MelveDex.Plugin.AdyenCom.Cloud
                 throw new EAException(EAException.EAErrorCode.InvalidSettings, "Terminal API endpoint value is missing, cannot establish connection");
             }
 
-            config.Endpoint = modificationService;
+            config.Endpoint = modificationEndpoint;
             config.CloudApiEndPoint = terminalAPI;
             config.MerchantAccount = merchantAccount;
             config.XApiKey = apiKey;
 
-            if (modificationService.Contains("live"))
+            if (modificationEndpoint.Contains("live"))
             {
                 if (string.IsNullOrEmpty(liveUrl))
                 {
