@@ -10,22 +10,22 @@ IEFT eft = null;
 string line;
 while ((line = Console.ReadLine()) != null)
 {
-    string[] a = line.Split(' ');
-    decimal Amount(int i) => decimal.Parse(a[i], CultureInfo.InvariantCulture);
+    string[] words = line.Split(' ');
+    decimal Amount(int i) => decimal.Parse(words[i], CultureInfo.InvariantCulture);
     try
     {
-        Console.WriteLine(a[0] switch
+        Console.WriteLine(words[0] switch
         {
-            "set" => Set(a[1], a.Length > 2 ? a[2] : ""),
+            "set" => Set(words[1], words.Length > 2 ? words[2] : ""),
             "validate" => management.ValidateSettings(),
             "connect" => Connect(),
-            "pay" => await ((IPED)eft).PayAsync(Amount(1), a[2]),
-            "payraw" => await ((IPED)eft).PayRawAsync(Amount(1), a[2]),
-            "preauth" => await ((IPreAuth)eft).PreAuthAsync(Amount(1), a[2], a.Length > 3 ? a[3] : null),
-            "update" => await ((IUpdatePreAuth)eft).UpdatePreAuthAsync(a[1], Amount(2), a[3]),
-            "capture" => await ((IPreAuth)eft).CapturePreAuthAsync(a[1], Amount(2), a[3]),
-            "cancel" => await ((ICancelPreAuth)eft).CancelPreAuthAsync(a[1]),
-            _ => "Unknown command: " + a[0]
+            "pay" => await ((IPED)eft).PayAsync(Amount(1), words[2]),
+            "payraw" => await ((IPED)eft).PayRawAsync(Amount(1), words[2]),
+            "preauth" => await ((IPreAuth)eft).PreAuthAsync(Amount(1), words[2], words.Length > 3 ? words[3] : null),
+            "update" => await ((IUpdatePreAuth)eft).UpdatePreAuthAsync(words[1], Amount(2), words[3]),
+            "capture" => await ((IPreAuth)eft).CapturePreAuthAsync(words[1], Amount(2), words[3]),
+            "cancel" => await ((ICancelPreAuth)eft).CancelPreAuthAsync(words[1]),
+            _ => "Unknown command: " + words[0]
         });
     }
     catch (Exception e)
